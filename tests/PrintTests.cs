@@ -2,6 +2,9 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using System.Reflection;
+using Microsoft.Office.Core;
+using Microsoft.Office.Interop.PowerPoint;
+using PrintPowerPointDoc;
 using PrintWordDoc;
 using Xunit;
 
@@ -152,6 +155,22 @@ namespace Tests
 
             lines = Print("PrintPowerPoint", file, new WordPrintSettings { nRange = 4, strPages = "6,x,3-1", nCopies = 1 });
             Assert.Single(lines);
+        }
+
+        [Fact]
+        public void GetTotalSheetNum_HalvesForManualDuplexOfSeveralSlidesAndMultipliesByCopies()
+        {
+            Microsoft.Office.Interop.PowerPoint.Application pptApp = new Microsoft.Office.Interop.PowerPoint.Application();
+            Presentations presentations = pptApp.Presentations;
+            var five = presentations.Open(MakeOfficeFile(Path.Combine(folder, "five.pptx"), "ppt/slides/slide", 5),
+                MsoTriState.msoTrue, MsoTriState.msoFalse, MsoTriState.msoFalse);
+            var one = presentations.Open(MakeOfficeFile(Path.Combine(folder, "one.pptx"), "ppt/slides/slide", 1),
+                MsoTriState.msoTrue, MsoTriState.msoFalse, MsoTriState.msoFalse);
+            GetPowerPointMetaClass meta = new GetPowerPointMetaClass();
+
+            Assert.Equal(6, meta.GetTotalSheetNum(five, true, 2));
+            Assert.Equal(3, meta.GetTotalSheetNum(one, true, 3));
+            Assert.Equal(10, meta.GetTotalSheetNum(five, false, 2));
         }
     }
 }

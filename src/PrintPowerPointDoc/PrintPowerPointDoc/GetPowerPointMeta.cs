@@ -22,7 +22,7 @@ namespace PrintPowerPointDoc
 
     public class GetPowerPointMetaClass
     {
-        private int GetTotalSheetNum(Presentation ppDoc, bool manualDuplex, int nCopies)
+        public int GetTotalSheetNum(Presentation ppDoc, bool manualDuplex, int nCopies)
         {
             var manualDupPageNum = 1;
             var sheetNum = 0;
