@@ -4,6 +4,7 @@ using System.IO.Compression;
 using System.Reflection;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.PowerPoint;
+using Microsoft.Office.StandIn;
 using PrintPowerPointDoc;
 using PrintWordDoc;
 using Xunit;
@@ -155,6 +156,23 @@ namespace Tests
 
             lines = Print("PrintPowerPoint", file, new WordPrintSettings { nRange = 4, strPages = "6,x,3-1", nCopies = 1 });
             Assert.Single(lines);
+        }
+
+        [Fact]
+        public void Exports_QuitTheProgramWhenOpeningOrReadingThePagesFails()
+        {
+            string corrupt = Path.Combine(folder, "book.xlsx");
+            File.WriteAllText(corrupt, "not a zip");
+            string deck = MakeOfficeFile(Path.Combine(folder, "deck.pptx"), "ppt/slides/slide", 2);
+            int running = Programs.Running;
+
+            // Invoke throws when the failure escapes the export.
+            Print("PrintWord", Path.Combine(folder, "missing.docx"), new WordPrintSettings { nCopies = 1 });
+            Print("PrintExcel", corrupt, new WordPrintSettings { nCopies = 1 });
+            Print("PrintPowerPoint", Path.Combine(folder, "missing.pptx"), new WordPrintSettings { nCopies = 1 });
+            Print("PrintPowerPoint", deck, new WordPrintSettings { nRange = 4, nCopies = 1 });
+
+            Assert.Equal(running, Programs.Running);
         }
 
         [Fact]

@@ -71,12 +71,15 @@ namespace PrintWordDoc
 
             CoRegisterMessageFilter(new MyMessageFilter(), out filter);
 
-            Microsoft.Office.Interop.Word.Application wordApp = new Microsoft.Office.Interop.Word.Application() { ActivePrinter = PrintSettings.strPrinterName };
-            Document doc = OpenWordDoc(ref wordApp, DocInfo);
-            doc.Activate();
+            Microsoft.Office.Interop.Word.Application wordApp = new Microsoft.Office.Interop.Word.Application();
+            Document doc = null;
 
             try
             {
+                wordApp.ActivePrinter = PrintSettings.strPrinterName;
+                doc = OpenWordDoc(ref wordApp, DocInfo);
+                doc.Activate();
+
                 object m_nPrintZoomWidth = PrintSettings.nPrintZoomWidth > 0 ? PrintSettings.nPrintZoomWidth : missingValue;
                 object m_nPrintZoomHeight = PrintSettings.nPrintZoomHeight > 0 ? PrintSettings.nPrintZoomHeight : missingValue;
 
@@ -94,8 +97,11 @@ namespace PrintWordDoc
                 System.GC.Collect();
                 System.GC.WaitForPendingFinalizers();
 
-                doc.Close(SaveChanges: false, OriginalFormat: missingValue, RouteDocument: missingValue);
-                Marshal.FinalReleaseComObject(doc);
+                if (doc != null)
+                {
+                    doc.Close(SaveChanges: false, OriginalFormat: missingValue, RouteDocument: missingValue);
+                    Marshal.FinalReleaseComObject(doc);
+                }
 
                 wordApp.Quit(false, missingValue, missingValue);
                 Marshal.FinalReleaseComObject(wordApp);
@@ -110,13 +116,15 @@ namespace PrintWordDoc
             CoRegisterMessageFilter(new MyMessageFilter(), out filter);
 
             Microsoft.Office.Interop.Excel.Application excelApp = new Microsoft.Office.Interop.Excel.Application();
+            Workbook wb = null;
+            Worksheet worksheet = null;
 
-            FileInfo file = new FileInfo(DocInfo.strPath);
-            Workbook wb = excelApp.Workbooks.Open(file.FullName, missingValue, DocInfo.bReadOnly, missingValue,
-                DocInfo.strDocumentPassword, missingValue, missingValue, missingValue, missingValue, false, missingValue, missingValue, DocInfo.bAddToRecentFile, true, missingValue);
-            Worksheet worksheet = (Worksheet)wb.Worksheets[1];
             try
             {
+                FileInfo file = new FileInfo(DocInfo.strPath);
+                wb = excelApp.Workbooks.Open(file.FullName, missingValue, DocInfo.bReadOnly, missingValue,
+                    DocInfo.strDocumentPassword, missingValue, missingValue, missingValue, missingValue, false, missingValue, missingValue, DocInfo.bAddToRecentFile, true, missingValue);
+                worksheet = (Worksheet)wb.Worksheets[1];
                 object nFrom = PrintSettings.nFrom > 0 ? PrintSettings.nFrom : missingValue;
                 object nTo = PrintSettings.nTo > 0 ? PrintSettings.nTo : missingValue;
                 string strPages = PrintSettings.strPages;
@@ -160,10 +168,16 @@ namespace PrintWordDoc
                 System.GC.Collect();
                 System.GC.WaitForPendingFinalizers();
 
-                Marshal.FinalReleaseComObject(worksheet);
+                if (worksheet != null)
+                {
+                    Marshal.FinalReleaseComObject(worksheet);
+                }
 
-                wb.Close(SaveChanges: false, Filename: missingValue, RouteWorkbook: missingValue);
-                Marshal.FinalReleaseComObject(wb);
+                if (wb != null)
+                {
+                    wb.Close(SaveChanges: false, Filename: missingValue, RouteWorkbook: missingValue);
+                    Marshal.FinalReleaseComObject(wb);
+                }
 
                 excelApp.Quit();
                 Marshal.FinalReleaseComObject(excelApp);
@@ -178,65 +192,62 @@ namespace PrintWordDoc
             CoRegisterMessageFilter(new MyMessageFilter(), out filter);
 
             Microsoft.Office.Interop.PowerPoint.Application pptApp = new Microsoft.Office.Interop.PowerPoint.Application();
-            FileInfo file = new FileInfo(DocInfo.strPath);
-            Presentation pptPresentation = pptApp.Presentations.Open(file.FullName,
-                MsoTriState.msoTrue, MsoTriState.msoFalse, MsoTriState.msoFalse);
-            int m_nFrom = PrintSettings.nFrom;
-            int m_nTo = PrintSettings.nTo;
-
-            if (PrintSettings.nRange == 4)
-            {
-                pptPresentation.PrintOptions.RangeType = PpPrintRangeType.ppPrintSlideRange;
-                m_nFrom = -1;
-                m_nTo = -1;
-                int nCount = pptPresentation.Slides.Count;
-                foreach (string strPage in PrintSettings.strPages.Split(','))
-                {
-                    int page, from, to;
-
-                    if (int.TryParse(strPage, out page))
-                    {
-                        if (page >= 1 && page <= nCount)
-                        {
-                            pptPresentation.PrintOptions.Ranges.Add(page, page);
-                        }
-                        continue;
-                    }
-
-                    string[] ranges = strPage.Split('-');
-                    if (ranges.Length > 1 && int.TryParse(ranges[0], out from) && int.TryParse(ranges[1], out to) && to >= from)
-                    {
-                        from = from < 1 ? 1 : from;
-                        to = to > nCount ? nCount : to;
-                        if (from <= to)
-                        {
-                            pptPresentation.PrintOptions.Ranges.Add(from, to);
-                        }
-                    }
-                }
-
-                if (pptPresentation.PrintOptions.Ranges.Count < 1)
-                {
-                    System.GC.Collect();
-                    System.GC.WaitForPendingFinalizers();
-                    pptPresentation.Close();
-                    Marshal.FinalReleaseComObject(pptPresentation);
-                    pptApp.Quit();
-                    Marshal.FinalReleaseComObject(pptApp);
-                    return;
-                }
-            }
-            else
-            {
-                pptPresentation.PrintOptions.RangeType = PpPrintRangeType.ppPrintAll;
-                m_nFrom = -1;
-                m_nTo = -1;
-            }
-
-            string strDefaultPrinter = pptPresentation.PrintOptions.ActivePrinter;
+            Presentation pptPresentation = null;
+            string strDefaultPrinter = null;
 
             try
             {
+                FileInfo file = new FileInfo(DocInfo.strPath);
+                pptPresentation = pptApp.Presentations.Open(file.FullName,
+                    MsoTriState.msoTrue, MsoTriState.msoFalse, MsoTriState.msoFalse);
+                int m_nFrom = PrintSettings.nFrom;
+                int m_nTo = PrintSettings.nTo;
+
+                if (PrintSettings.nRange == 4)
+                {
+                    pptPresentation.PrintOptions.RangeType = PpPrintRangeType.ppPrintSlideRange;
+                    m_nFrom = -1;
+                    m_nTo = -1;
+                    int nCount = pptPresentation.Slides.Count;
+                    foreach (string strPage in PrintSettings.strPages.Split(','))
+                    {
+                        int page, from, to;
+
+                        if (int.TryParse(strPage, out page))
+                        {
+                            if (page >= 1 && page <= nCount)
+                            {
+                                pptPresentation.PrintOptions.Ranges.Add(page, page);
+                            }
+                            continue;
+                        }
+
+                        string[] ranges = strPage.Split('-');
+                        if (ranges.Length > 1 && int.TryParse(ranges[0], out from) && int.TryParse(ranges[1], out to) && to >= from)
+                        {
+                            from = from < 1 ? 1 : from;
+                            to = to > nCount ? nCount : to;
+                            if (from <= to)
+                            {
+                                pptPresentation.PrintOptions.Ranges.Add(from, to);
+                            }
+                        }
+                    }
+
+                    if (pptPresentation.PrintOptions.Ranges.Count < 1)
+                    {
+                        return;
+                    }
+                }
+                else
+                {
+                    pptPresentation.PrintOptions.RangeType = PpPrintRangeType.ppPrintAll;
+                    m_nFrom = -1;
+                    m_nTo = -1;
+                }
+
+                strDefaultPrinter = pptPresentation.PrintOptions.ActivePrinter;
+
                 MsoTriState Collate = (MsoTriState)(PrintSettings.bCollate > 0 ? -1 : 0);
                 pptPresentation.PrintOptions.ActivePrinter = PrintSettings.strPrinterName;
                 pptPresentation.PrintOptions.PrintInBackground = MsoTriState.msoFalse;
@@ -246,12 +257,18 @@ namespace PrintWordDoc
             catch { }
             finally
             {
-                pptPresentation.PrintOptions.ActivePrinter = strDefaultPrinter;
+                if (strDefaultPrinter != null)
+                {
+                    pptPresentation.PrintOptions.ActivePrinter = strDefaultPrinter;
+                }
                 System.GC.Collect();
                 System.GC.WaitForPendingFinalizers();
 
-                pptPresentation.Close();
-                Marshal.FinalReleaseComObject(pptPresentation);
+                if (pptPresentation != null)
+                {
+                    pptPresentation.Close();
+                    Marshal.FinalReleaseComObject(pptPresentation);
+                }
 
                 pptApp.Quit();
                 Marshal.FinalReleaseComObject(pptApp);

@@ -14,10 +14,16 @@ namespace Microsoft.Office.Interop.Excel
             ExtensibleClassFactory.RegisterObjectCreationCallback(ComObjects.CreateUnknown);
         }
 
+        public Application()
+        {
+            Programs.Running++;
+        }
+
         public Workbooks Workbooks { get; } = new Workbooks();
 
         public void Quit()
         {
+            Programs.Running--;
         }
     }
 

@@ -21,10 +21,16 @@ namespace Microsoft.Office.Interop.PowerPoint
             ExtensibleClassFactory.RegisterObjectCreationCallback(ComObjects.CreateUnknown);
         }
 
+        public Application()
+        {
+            Programs.Running++;
+        }
+
         public Presentations Presentations { get; } = new Presentations();
 
         public void Quit()
         {
+            Programs.Running--;
         }
     }
 

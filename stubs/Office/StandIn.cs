@@ -32,6 +32,12 @@ namespace Microsoft.Office.StandIn
         }
     }
 
+    // The Office programs started and not yet quit: the processes that Windows would show.
+    public static class Programs
+    {
+        public static int Running;
+    }
+
     internal static class ComObjects
     {
         // The IUnknown that Mono asks for when it creates an object of a class derived from ComObject.

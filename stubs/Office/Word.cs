@@ -16,6 +16,7 @@ namespace Microsoft.Office.Interop.Word
 
         public Application()
         {
+            Programs.Running++;
             ActivePrinter = Printer.DefaultPrinter;
             Documents = new Documents(this);
         }
@@ -26,6 +27,7 @@ namespace Microsoft.Office.Interop.Word
 
         public void Quit(object SaveChanges, object OriginalFormat, object RouteDocument)
         {
+            Programs.Running--;
         }
     }
 
