@@ -248,7 +248,7 @@ namespace PrintWordDoc
 
                 strDefaultPrinter = pptPresentation.PrintOptions.ActivePrinter;
 
-                MsoTriState Collate = (MsoTriState)(PrintSettings.bCollate > 0 ? -1 : 0);
+                MsoTriState Collate = PrintSettings.bCollate > 0 ? MsoTriState.msoTrue : MsoTriState.msoFalse;
                 pptPresentation.PrintOptions.ActivePrinter = PrintSettings.strPrinterName;
                 pptPresentation.PrintOptions.PrintInBackground = MsoTriState.msoFalse;
                 pptPresentation.PrintOut(From: m_nFrom, To: m_nTo, PrintToFile: PrintSettings.strOutFileName,
