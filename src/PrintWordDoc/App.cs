@@ -131,7 +131,7 @@ namespace PrintWordDoc
 
                 if (PrintSettings.nRange == 0)
                 {
-                    strPages = $"{1}-{wb.Worksheets.Count}";
+                    strPages = $"1-{wb.Worksheets.Count}";
                 }
 
                 foreach (string strPage in strPages.Split(','))
