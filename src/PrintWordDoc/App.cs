@@ -80,8 +80,8 @@ namespace PrintWordDoc
                 doc = OpenWordDoc(ref wordApp, DocInfo);
                 doc.Activate();
 
-                object m_nPrintZoomWidth = PrintSettings.nPrintZoomWidth > 0 ? PrintSettings.nPrintZoomWidth : missingValue;
-                object m_nPrintZoomHeight = PrintSettings.nPrintZoomHeight > 0 ? PrintSettings.nPrintZoomHeight : missingValue;
+                object nPrintZoomWidth = PrintSettings.nPrintZoomWidth > 0 ? PrintSettings.nPrintZoomWidth : missingValue;
+                object nPrintZoomHeight = PrintSettings.nPrintZoomHeight > 0 ? PrintSettings.nPrintZoomHeight : missingValue;
 
                 doc.PrintOut(Background: PrintSettings.Background, Append: PrintSettings.bAppend,
                 Range: PrintSettings.nRange, OutputFileName: PrintSettings.strOutFileName,
@@ -89,7 +89,7 @@ namespace PrintWordDoc
                 PageType: PrintSettings.nPageType, PrintToFile: PrintSettings.bPrintToFile, Collate: PrintSettings.bCollate,
                 From: missingValue, To: missingValue, ManualDuplexPrint: PrintSettings.bManualDuplex,
                 PrintZoomColumn: PrintSettings.nPrintZoomCol, PrintZoomRow: PrintSettings.nPrintZoomRow,
-                PrintZoomPaperWidth: m_nPrintZoomWidth, PrintZoomPaperHeight: m_nPrintZoomHeight);
+                PrintZoomPaperWidth: nPrintZoomWidth, PrintZoomPaperHeight: nPrintZoomHeight);
             }
             catch { }
             finally
@@ -200,14 +200,14 @@ namespace PrintWordDoc
                 FileInfo file = new FileInfo(DocInfo.strPath);
                 pptPresentation = pptApp.Presentations.Open(file.FullName,
                     MsoTriState.msoTrue, MsoTriState.msoFalse, MsoTriState.msoFalse);
-                int m_nFrom = PrintSettings.nFrom;
-                int m_nTo = PrintSettings.nTo;
+                int nFrom = PrintSettings.nFrom;
+                int nTo = PrintSettings.nTo;
 
                 if (PrintSettings.nRange == 4)
                 {
                     pptPresentation.PrintOptions.RangeType = PpPrintRangeType.ppPrintSlideRange;
-                    m_nFrom = -1;
-                    m_nTo = -1;
+                    nFrom = -1;
+                    nTo = -1;
                     int nCount = pptPresentation.Slides.Count;
                     foreach (string strPage in PrintSettings.strPages.Split(','))
                     {
@@ -242,8 +242,8 @@ namespace PrintWordDoc
                 else
                 {
                     pptPresentation.PrintOptions.RangeType = PpPrintRangeType.ppPrintAll;
-                    m_nFrom = -1;
-                    m_nTo = -1;
+                    nFrom = -1;
+                    nTo = -1;
                 }
 
                 strDefaultPrinter = pptPresentation.PrintOptions.ActivePrinter;
@@ -251,7 +251,7 @@ namespace PrintWordDoc
                 MsoTriState Collate = PrintSettings.bCollate > 0 ? MsoTriState.msoTrue : MsoTriState.msoFalse;
                 pptPresentation.PrintOptions.ActivePrinter = PrintSettings.strPrinterName;
                 pptPresentation.PrintOptions.PrintInBackground = MsoTriState.msoFalse;
-                pptPresentation.PrintOut(From: m_nFrom, To: m_nTo, PrintToFile: PrintSettings.strOutFileName,
+                pptPresentation.PrintOut(From: nFrom, To: nTo, PrintToFile: PrintSettings.strOutFileName,
                     Copies: PrintSettings.nCopies, Collate: Collate);
             }
             catch { }
